@@ -1,0 +1,276 @@
+/*
+ * Drives the ceiling configurator: it loads floor slab entries and ceiling constructions from the
+ * database, lets the user pick a slab base plus ceiling type, insulation thickness and sheet count
+ * through four single-choice options, and shows slabs filtered by base with a noise index that
+ * follows the sheet count. Each option's own handler adjusts dependent options, then a shared
+ * handler refilters. Creating types runs through the model event on a ceiling template document.
+ */
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Text;
+using Db;
+using Db.Entity;
+using Lannevel.Model;
+using Lannevel.Revit;
+using MicroMvvm;
+using Autodesk.Revit.DB;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Lannevel.ViewModel
+{
+    public class CellingVm : ViewModelBase
+    {
+        private readonly CopyEvent copyEvent;
+        private readonly MyEvent eEvent;
+        private readonly List<FloorInfo> floorInfos;
+        private readonly List<CellingInfo> cellingInfos;
+        private readonly RModel model;
+        /// <summary>
+        /// Options two to four are fields because their handlers and CreateTypes read each other's
+        /// selections.
+        /// </summary>
+        private SingleInputOption<string> opt2;
+        private SingleInputOption<string> opt3;
+        private SingleInputOption<string> opt4;
+
+        public CellingVm(RModel model, MyEvent eEvent, CopyEvent copyEvent, MyDbContext ctx)
+        {
+            this.model = model;
+            this.eEvent = eEvent;
+            this.copyEvent = copyEvent;
+            floorInfos = ctx.FloorInfos.ToList();
+            // NoiseIndexView is the value shown and written to the model; it starts as the base
+            // index and is switched to NoiseIndex1 or NoiseIndex2 by the sheet-count option.
+            floorInfos.ForEach(x => x.NoiseIndexView = x.NoiseIndex);
+            cellingInfos = ctx.CellingInfos.ToList();
+
+            // Both the filtered list and the collection view start over every slab entry.
+            FilteredInfos = floorInfos;
+            WallTypeInfos = CollectionViewSource.GetDefaultView(floorInfos);
+
+            InputOptions = new ObservableCollection<InputOption>();
+
+            var opt1 = new SingleInputOption<string>
+            {
+                InputType = InputType.MaterialType,
+                Title = "Основа потолка",
+                SelectedItem = "",
+                Items = floorInfos.Select(x => x.Name).Distinct().Select(x => x.ToString()).ToList()
+            };
+            // Clearing a base choice deselects every slab entry with that name so stale picks are
+            // not created later.
+            opt1.SelectioCleared += (sender, s) =>
+            {
+                foreach (var wall in floorInfos.Where(x => x.Name == s))
+                    wall.IsSelected = false;
+            };
+            // Ceiling type names come from the ceiling constructions, de-duplicated.
+            opt2 = new SingleInputOption<string>
+            {
+                InputType = InputType.WallThinckness,
+                Title = "Тип потолка",
+                SelectedItem = "",
+                Items = cellingInfos.Select(x => x.Name).Distinct().Select(x => x.ToString()).ToList()
+            };
+            // Thickness and sheet-count options stay disabled until a ceiling type is chosen.
+            opt3 = new SingleInputOption<string>
+            {
+                InputType = InputType.WallThinckness,
+                Title = "Толщина изоляции",
+                SelectedItem = "",
+                IsEnabled = false,
+                Items = cellingInfos.Select(x => x.IsolationThickness).Distinct().Select(x => x.ToString()).ToList()
+            };
+            opt4 = new SingleInputOption<string>
+            {
+                InputType = InputType.WallThinckness,
+                Title = "Количество листов",
+                SelectedItem = "",
+                IsEnabled = false,
+                Items = new List<string> { 1.ToString(), 2.ToString() }
+            };
+            // Example: choosing "2" sets each slab's shown index to its NoiseIndex2. Any other
+            // value resets the selection to "1".
+            opt4.SelectionChanged += (sender, args) =>
+            {
+                switch (opt4.SelectedItem)
+                {
+                    case "1":
+                        floorInfos.ForEach(x => x.NoiseIndexView = x.NoiseIndex1);
+                        break;
+                    case "2":
+                        floorInfos.ForEach(x => x.NoiseIndexView = x.NoiseIndex2);
+                        break;
+                    default:
+                        {
+                            opt4.SelectedItem = 1.ToString();
+                            break;
+                        }
+                }
+                RaisePropertyChanged("InputOptions");
+            };
+            opt3.SelectionChanged += (sender, args) =>
+            {
+                // An empty thickness is replaced by the first distinct thickness among the ceiling
+                // constructions.
+                if (opt3.SelectedItem == "")
+                {
+                    opt3.SelectedItem = cellingInfos.Select(x => x.IsolationThickness.ToString()).Distinct().First();
+                }
+
+                RaisePropertyChanged("InputOptions");
+            };
+            // Clearing the ceiling type disables and empties the dependent options and restores
+            // the base index; choosing one enables them with the first thickness, one sheet and
+            // NoiseIndex1.
+            opt2.SelectionChanged += (sender, args) =>
+            {
+                if (opt2.SelectedItem == "")
+                {
+                    opt3.IsEnabled = false;
+                    opt3.SelectedItem = "";
+                    opt4.IsEnabled = false;
+                    opt4.SelectedItem = "";
+                    floorInfos.ForEach(x => x.NoiseIndexView = x.NoiseIndex);
+                }
+                else
+                {
+                    opt3.IsEnabled = true;
+                    opt3.SelectedItem = cellingInfos.Select(x => x.IsolationThickness.ToString()).FirstOrDefault();
+                    opt4.IsEnabled = true;
+                    opt4.SelectedItem = 1.ToString();
+                    floorInfos.ForEach(x => x.NoiseIndexView = x.NoiseIndex1);
+                }
+
+                // For this one named ceiling type the sheet count stays locked at the value just
+                // set.
+                if (opt2.SelectedItem == "Подвесной потолок с применением крупноформатных звукопоглощающих плит КНАУФ-Акустика П127 ")
+                {
+                    opt4.IsEnabled = false;
+                }
+                RaisePropertyChanged("InputOptions");
+            };
+            InputOptions.Add(opt1);
+            InputOptions.Add(opt2);
+            InputOptions.Add(opt3);
+            InputOptions.Add(opt4);
+            // Registered after each option's own handler, so Filter sees the adjusted selections
+            // when handlers run in subscription order.
+            foreach (var vm in InputOptions.OfType<SingleInputOption<string>>())
+            {
+                vm.SelectionChanged += (sender, args) => Filter();
+            }
+
+            CreateTypesCmd = new RelayCommand(CreateTypes, () => true);
+            CopyScheduleCmd = new RelayCommand(CopySchedule, () => true);
+        }
+
+
+
+        public ObservableCollection<InputOption> InputOptions { get; set; }
+        public ICollectionView WallTypeInfos { get; set; }
+
+        private List<FloorInfo> _filteredInfos = new List<FloorInfo>();
+
+        public List<FloorInfo> FilteredInfos
+        {
+            get { return _filteredInfos; }
+            set
+            {
+                _filteredInfos = value;
+                RaisePropertyChanged("FilteredInfos");
+            }
+        }
+
+
+        public void Filter()
+        {
+            // Only options with more than one item take part, so an option with a single choice
+            // never filters.
+            var options = InputOptions.Where(x => x is SingleInputOption<string>).Cast<SingleInputOption<string>>().Where(x => x.Items.Count > 1).ToList();
+            WallTypeInfos.Filter = null;
+            var matType = options.FirstOrDefault(x => x.InputType == InputType.MaterialType);
+            var ws = options.FirstOrDefault(x => x.InputType == InputType.WallThinckness);
+
+            // Selected slabs outside the chosen base are deselected, keeping the selection a
+            // subset of what is shown.
+            foreach (var wall in floorInfos.Where(x => x.Name != matType.SelectedItem && x.IsSelected))
+                wall.IsSelected = false;
+            // An empty base choice shows all slabs; otherwise only those whose name equals it.
+            FilteredInfos = floorInfos.Where(x => string.IsNullOrEmpty(matType.SelectedItem) || x.Name.ToString() == matType.SelectedItem).ToList();
+        }
+
+
+
+        public RelayCommand CreateTypesCmd { get; set; }
+
+        private void CreateTypes()
+        {
+            // Selection is captured now; the action below runs later, when the model event fires.
+            var selectedTypes = floorInfos.Where(x => x.IsSelected).ToList();
+            var types = new List<ElementType>();
+            var result = new StringBuilder();
+            var tempDoc = model.GetCeilingDocument();
+            eEvent.SetAction(() =>
+            {
+                foreach (var t in selectedTypes)
+                {
+                    try
+                    {
+                        // A slab type is made for each selected entry.
+                        var elDb = model.GetType<ElementType>(t, tempDoc);
+                        types.Add(elDb);
+
+                        // The ceiling construction must match the chosen type name, thickness and
+                        // sheet count as strings; without a match only the slab type is made.
+                        var wst = cellingInfos.FirstOrDefault(x => x.Name == opt2.SelectedItem
+                                                                    && x.IsolationThickness.ToString() == opt3.SelectedItem
+                                                                    && x.SheetsCount.ToString() == opt4.SelectedItem);
+                        if (wst != null)
+                        {
+                            var wsType = model.GetType<CeilingType>(wst, tempDoc);
+                            // Example: slab type "ADSK_Перекрытие_Плита_200" gives the ceiling
+                            // type name its own name followed by "_200".
+                            wsType.Name = wsType.Name + "_" + elDb.Name.Replace("ADSK_Перекрытие_Плита_", string.Empty);
+                            var par = wsType.LookupParameter("Индекс изоляции воздушного шума");
+                            // The parameter is set only if the type has it; the shown index is
+                            // cast to int.
+                            par?.Set((int)t.NoiseIndexView);
+                            types.Add(wsType);
+                            result.AppendLine(wsType.Name);
+                        }
+                        result.AppendLine(elDb.Name);
+                    }
+                    catch
+                    {
+                        // A failure for one entry empties the collected list and moves on to the
+                        // next entry; names already added to the report stay.
+                        types.Clear();
+                    }
+                }
+            }, "Генерация типоразмеров стен", () =>
+            {
+                // After the action the template document is closed without saving, then the
+                // created type names are reported.
+                tempDoc.Close(false);
+                MessageBox.Show($"Генерация завершена!\r\n\r\nСгенерированы типы:\r\n{result}", "Acoustic Configurator");
+            }, null);
+        }
+
+        public RelayCommand CopyScheduleCmd { get; set; }
+
+        private void CopySchedule()
+        {
+            // Same flow as the base view model, but the template comes from the ceiling document.
+            var tempDoc = model.GetCeilingDocument();
+            copyEvent.SetAction(tempDoc, (sD, tD) =>
+            {
+                model.CopySchedule(sD, tD);
+            }, "Генерация спецификации", "Генерация спецификации завершена!", true);
+        }
+    }
+}
