@@ -150,6 +150,7 @@ namespace Lannevel.Model
                 .Where(x => !x.Name.Contains("заполнение"))
                 .Select(x => x.Id).ToList();
             var options = new CopyPasteOptions();
+            options.SetDuplicateTypeNamesHandler(new HideAndAcceptDuplicateTypeNamesHandler());
             ElementTransformUtils.CopyElements(sourceDoc, ids, targetDoc,
                 Transform.Identity, options);
         }
@@ -240,6 +241,7 @@ namespace Lannevel.Model
                 .Select(x => x.Id).ToList();
 
             var options = new CopyPasteOptions();
+            options.SetDuplicateTypeNamesHandler(new HideAndAcceptDuplicateTypeNamesHandler());
             // Copies every source type with that name but returns only the first copied id; if
             // nothing is copied, First throws InvalidOperationException.
             var copiedIds = ElementTransformUtils.CopyElements(sourceDoc, ids, targetDoc,

@@ -19,6 +19,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.Windows;
+using Application = Autodesk.Revit.ApplicationServices.Application;
 
 namespace Lannevel.ViewModel
 {
