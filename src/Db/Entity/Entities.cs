@@ -22,7 +22,7 @@ namespace Db.Entity
             set
             {
                 _isSelected = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsSelected)));
+                RaisePropertyChanged(nameof(IsSelected));
             }
         }
 
