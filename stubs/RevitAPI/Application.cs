@@ -50,7 +50,7 @@ namespace Autodesk.Revit.ApplicationServices
                         : fields[3] == "INTEGER" || fields[3] == "YESNO" ? StorageType.Integer
                         : StorageType.Double;
                     file.Groups[int.Parse(fields[5]) - 1].Definitions
-                        .Add(new ExternalDefinition(Guid.Parse(fields[1]), fields[2], storage));
+                        .Add(new ExternalDefinition(Guid.Parse(fields[1]), fields[2], storage) { DataType = fields[3] });
                 }
             }
             return file;

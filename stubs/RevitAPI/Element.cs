@@ -209,12 +209,18 @@ namespace Autodesk.Revit.DB
         public int AsInteger() => _element.GetValue(Definition) is int i ? i : 0;
         public string AsString() => StorageType == StorageType.String ? (string) _element.GetValue(Definition) : null;
 
-        /// <summary>Numbers formatted as text; null for text parameters, as their value has no units.</summary>
+        /// <summary>
+        /// Numbers formatted as text in a metric project's units (lengths in m, areas in m², volumes
+        /// in m³); null for text parameters, as their value has no units.
+        /// </summary>
         public string AsValueString()
         {
             switch (StorageType)
             {
-                case StorageType.Double: return AsDouble().ToString(System.Globalization.CultureInfo.InvariantCulture);
+                case StorageType.Double:
+                    var factor = Definition.DataType == "LENGTH" ? 0.3048 : Definition.DataType == "AREA" ? 0.09290304
+                        : Definition.DataType == "VOLUME" ? 0.028316846592 : 1;
+                    return (AsDouble() * factor).ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
                 case StorageType.Integer: return AsInteger().ToString();
                 default: return null;
             }
@@ -244,6 +250,8 @@ namespace Autodesk.Revit.DB
         public string Name { get; }
         internal StorageType StorageType { get; }
         internal abstract object Key { get; }
+        /// <summary>The shared-parameter file's DATATYPE, e.g. LENGTH or AREA.</summary>
+        internal string DataType { get; set; }
     }
 
     public class InternalDefinition : Definition
