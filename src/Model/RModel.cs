@@ -82,11 +82,12 @@ namespace Lannevel.Model
         private T FindType<T>(BaseEntity info)
             where T : Element
         {
-            // Uses an exact, case-sensitive comparison against TypeName without trimming; if
-            // several elements of T share the name, the first one collected is returned.
+            // Uses an exact, case-sensitive comparison against the trimmed TypeName, the name
+            // CopyType copies; if several elements of T share the name, the first one collected
+            // is returned.
             return new FilteredElementCollector(doc)
                 .OfClass(typeof(T)).Cast<T>()
-                .FirstOrDefault(x => x.Name == info.TypeName);
+                .FirstOrDefault(x => x.Name == info.TypeName.Trim());
         }
 
         /// <summary>
@@ -232,7 +233,7 @@ namespace Lannevel.Model
         private T CopyType<T>(Document sourceDoc, Document targetDoc, string typeName)
             where T : Element
         {
-            // Unlike FindType, this method trims the name before matching it in the source
+            // Like FindType, this method trims the name before matching it in the source
             // document.
             typeName = typeName.Trim();
             var ids = new FilteredElementCollector(sourceDoc)

@@ -34,16 +34,18 @@ namespace Lannevel.Revit
             var app = uiApp.Application;
             var doc = uiApp.ActiveUIDocument.Document;
 
-            _ctx = new MyDbContext();
-            _rModel = new RModel(uiApp);
+            using (_ctx = new MyDbContext())
+            {
+                _rModel = new RModel(uiApp);
 
-            // AddParameters returns true only on failure, with execute already set to Failed, so
-            // filling is skipped. Filling must come second because it writes through the shared
-            // parameters bound here.
-            if (AddParameters(ref message, app, doc, out var execute))
+                // AddParameters returns true only on failure, with execute already set to Failed,
+                // so filling is skipped. Filling must come second because it writes through the
+                // shared parameters bound here.
+                if (AddParameters(ref message, app, doc, out var execute))
+                    return execute;
+                FillConsumptions(ref message, doc, out execute);
                 return execute;
-            FillConsumptions(ref message, doc, out execute);
-            return execute;
+            }
         }
 
         /// <summary>

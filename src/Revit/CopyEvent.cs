@@ -30,24 +30,30 @@ namespace Lannevel.Revit
             if (doAction != null)
             {
                 var targetDoc = app.ActiveUIDocument.Document;
-                // Turning the transaction off lets actions that start their own transactions run,
-                // because Revit does not allow one transaction to start inside another.
-                if (runInTransaction)
+                try
                 {
-                    using (var t = new Transaction(targetDoc, tName))
+                    // Turning the transaction off lets actions that start their own transactions
+                    // run, because Revit does not allow one transaction to start inside another.
+                    if (runInTransaction)
                     {
-                        t.Start();
+                        using (var t = new Transaction(targetDoc, tName))
+                        {
+                            t.Start();
+                            doAction(sourceDoc, targetDoc);
+                            t.Commit();
+                        }
+                    }
+                    else
+                    {
                         doAction(sourceDoc, targetDoc);
-                        t.Commit();
                     }
                 }
-                else
+                finally
                 {
-                    doAction(sourceDoc, targetDoc);
+                    // Closed without saving, even when the action throws, so no action or caller
+                    // may use sourceDoc after this point.
+                    sourceDoc.Close(false);
                 }
-                // Closed without saving, so no action or caller may use sourceDoc after this
-                // point.
-                sourceDoc.Close(false);
                 if(resultMessage!=null)
                     MessageBox.Show(resultMessage, "LanneVel");
             }

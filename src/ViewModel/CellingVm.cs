@@ -197,11 +197,12 @@ namespace Lannevel.ViewModel
             var ws = options.FirstOrDefault(x => x.InputType == InputType.WallThinckness);
 
             // Selected slabs outside the chosen base are deselected, keeping the selection a
-            // subset of what is shown.
-            foreach (var wall in floorInfos.Where(x => x.Name != matType.SelectedItem && x.IsSelected))
+            // subset of what is shown; with no base chosen all are shown and all stay selected.
+            foreach (var wall in floorInfos.Where(x => !string.IsNullOrEmpty(matType?.SelectedItem) && x.Name != matType.SelectedItem && x.IsSelected))
                 wall.IsSelected = false;
-            // An empty base choice shows all slabs; otherwise only those whose name equals it.
-            FilteredInfos = floorInfos.Where(x => string.IsNullOrEmpty(matType.SelectedItem) || x.Name.ToString() == matType.SelectedItem).ToList();
+            // An empty base choice, or a base option dropped for having one item, shows all slabs;
+            // otherwise only those whose name equals it.
+            FilteredInfos = floorInfos.Where(x => string.IsNullOrEmpty(matType?.SelectedItem) || x.Name.ToString() == matType.SelectedItem).ToList();
         }
 
 
@@ -245,11 +246,12 @@ namespace Lannevel.ViewModel
                         }
                         result.AppendLine(elDb.Name);
                     }
-                    catch
+                    catch (Exception e)
                     {
-                        // A failure for one entry empties the collected list and moves on to the
-                        // next entry; names already added to the report stay.
+                        // A failure for one entry empties the collected list, is reported with its
+                        // error and moves on to the next entry; names already added stay.
                         types.Clear();
+                        result.AppendLine($"{t.TypeName} — ошибка: {e.Message}");
                     }
                 }
             }, "Генерация типоразмеров стен", () =>

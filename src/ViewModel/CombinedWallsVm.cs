@@ -266,9 +266,9 @@ namespace Lannevel.ViewModel
                 .FirstOrDefault(x => x.InputType == InputType.DraftingViewType);
 
 
-            // An empty search option places no constraint, otherwise the match is exact, and a
-            // view must pass both options.
-            FilteredDraftingViewInfos = draftingViewInfos
+            // A view matched by several selected walls is kept once. An empty search option places
+            // no constraint, otherwise the match is exact, and a view must pass both options.
+            FilteredDraftingViewInfos = draftingViewInfos.Distinct()
                 .Where(x => string.IsNullOrEmpty(name.SelectedItem) || x.Name == name.SelectedItem)
                 .Where(x => string.IsNullOrEmpty(type.SelectedItem) || x.TypeName == type.SelectedItem).ToList();
 

@@ -107,7 +107,8 @@ namespace Lannevel.ViewModel
             foreach (var wallName in selectedWalls.Select(x => x.Name).Distinct())
                 draftingViewInfos.AddRange(AllDraftingViewInfos.Where(x => wallName.StartsWith(x.WallName)).ToList());
 
-            FilteredDraftingViewInfos = draftingViewInfos;
+            // A view matched by several selected walls is kept once.
+            FilteredDraftingViewInfos = draftingViewInfos.Distinct().ToList();
         }
     }
 }

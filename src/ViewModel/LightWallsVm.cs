@@ -127,23 +127,22 @@ namespace Lannevel.ViewModel
                     {
                         var wt = model.GetType<WallType>(item, tempDoc);
                         // get_Parameter returns null when the type lacks this shared parameter.
-                        // Set then throws, the catch swallows it, and that type is left out of the
+                        // Set then throws, the catch reports it, and that type is left out of the
                         // list.
                         wt.get_Parameter(new Guid(BuiltInSharedParameters.RevitEntityTypeInfo.Id)).Set(wt.Name);
                         types.Add(wt);
+                        result.AppendLine(item.TypeName);
                     }
-                    catch
+                    catch (Exception e)
                     {
-
+                        result.AppendLine($"{item.TypeName} — ошибка: {e.Message}");
                     }
-                    // The name is appended whether or not the type was built.
-                    result.AppendLine(item.TypeName);
                 }
             }, "Генерация типоразмеров стен", () =>
             {
                 // Closes the source document without saving.
                 tempDoc.Close(false);
-                if (selectedTypes.Count == 1)
+                if (selectedTypes.Count == 1 && types.Count == 1)
                 {
                     model.Promt(types[0]);
                 }

@@ -10,6 +10,7 @@ using Db;
 using Db.Entity;
 using Lannevel.Model;
 using Lannevel.Revit;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -56,7 +57,7 @@ namespace Lannevel.ViewModel
         public override void Filter(List<InputOption> inputOptions)
         {
             // Only string options with more than one item take part. An option with zero or one
-            // item is dropped before the lookups below.
+            // item, or one this view model lacks, is dropped and places no constraint.
             var filters = inputOptions.Where(x => x is SingleInputOption<string>).Cast<SingleInputOption<string>>().Where(x => x.Items.Count > 1).ToList();
             var matType = filters.FirstOrDefault(x => x.InputType == InputType.MaterialType);
             var width = filters.FirstOrDefault(x => x.InputType == InputType.WallThinckness);
@@ -65,8 +66,8 @@ namespace Lannevel.ViewModel
             // match, so thickness 125 matches "125".
             FilteredInfos =
                 WallInfos
-                .Where(x => string.IsNullOrEmpty(matType.SelectedItem) || (x.MaterialType.ToString() == matType.SelectedItem))
-                .Where(x => string.IsNullOrEmpty(width.SelectedItem) || x.WallThickness.ToString() == width.SelectedItem)
+                .Where(x => string.IsNullOrEmpty(matType?.SelectedItem) || (x.MaterialType.ToString() == matType.SelectedItem))
+                .Where(x => string.IsNullOrEmpty(width?.SelectedItem) || x.WallThickness.ToString() == width.SelectedItem)
                 .ToList();
         }
 
@@ -90,21 +91,21 @@ namespace Lannevel.ViewModel
                 {
                     try
                     {
-                        // A failure on one record is swallowed so the rest are still generated,
-                        // and its name is still added to the summary.
+                        // A failure on one record is reported with its error in the summary, and
+                        // the rest are still generated.
                         types.Add(model.GetType<WallType>(item, tempDoc));
+                        result.AppendLine(item.TypeName);
                     }
-                    catch
+                    catch (Exception e)
                     {
-
+                        result.AppendLine($"{item.TypeName} — ошибка: {e.Message}");
                     }
-                    result.AppendLine(item.TypeName);
                 }
             }, "Генерация типоразмеров стен", () =>
             {
                 // Closes the source document without saving.
                 tempDoc.Close(false);
-                if (selectedTypes.Count == 1)
+                if (selectedTypes.Count == 1 && types.Count == 1)
                 {
                     model.Promt(types[0]);
                 }
