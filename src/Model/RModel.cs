@@ -85,9 +85,10 @@ namespace Lannevel.Model
             // Uses an exact, case-sensitive comparison against the trimmed TypeName, the name
             // CopyType copies; if several elements of T share the name, the first one collected
             // is returned.
+            var typeName = info.TypeName.Trim();
             return new FilteredElementCollector(doc)
                 .OfClass(typeof(T)).Cast<T>()
-                .FirstOrDefault(x => x.Name == info.TypeName.Trim());
+                .FirstOrDefault(x => x.Name == typeName);
         }
 
         /// <summary>
