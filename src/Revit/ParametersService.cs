@@ -14,6 +14,7 @@ using System.Reflection;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Db;
+using Lannevel.Model;
 
 namespace Lannevel.Revit
 {
@@ -75,7 +76,7 @@ namespace Lannevel.Revit
                         // This one GUID also gets a type binding attempt on Walls, whether or not
                         // it was in the missing list. That happens only when the loop runs, that
                         // is, when at least one GUID was missing.
-                        if (externalDefinition.GUID != Guid.Parse("3931e407-0bac-47d5-8d80-8ce8a5400937"))
+                        if (externalDefinition.GUID != Guid.Parse(BuiltInSharedParameters.RevitEntityTypeInfo.Id))
                             continue;
                         var typeBinding = _doc.Application.Create.NewTypeBinding(cats);
                         _doc.ParameterBindings.Insert(
