@@ -30,12 +30,12 @@ namespace Lannevel.ViewModel
         private readonly List<CellingInfo> cellingInfos;
         private readonly RModel model;
         /// <summary>
-        /// Options two to four are fields because their handlers and CreateTypes read each other's
-        /// selections.
+        /// The type, thickness and sheet-count options are fields because their handlers and
+        /// CreateTypes read each other's selections.
         /// </summary>
-        private SingleInputOption<string> opt2;
-        private SingleInputOption<string> opt3;
-        private SingleInputOption<string> opt4;
+        private SingleInputOption<string> ceilingTypeOption;
+        private SingleInputOption<string> isolationThicknessOption;
+        private SingleInputOption<string> sheetsCountOption;
 
         public CellingVm(RModel model, MyEvent eEvent, CopyEvent copyEvent, MyDbContext ctx)
         {
@@ -54,7 +54,7 @@ namespace Lannevel.ViewModel
 
             InputOptions = new ObservableCollection<InputOption>();
 
-            var opt1 = new SingleInputOption<string>
+            var baseOption = new SingleInputOption<string>
             {
                 InputType = InputType.MaterialType,
                 Title = "Основа потолка",
@@ -63,13 +63,13 @@ namespace Lannevel.ViewModel
             };
             // Clearing a base choice deselects every slab entry with that name so stale picks are
             // not created later.
-            opt1.SelectioCleared += (sender, s) =>
+            baseOption.SelectionCleared += (sender, s) =>
             {
                 foreach (var wall in floorInfos.Where(x => x.Name == s))
                     wall.IsSelected = false;
             };
             // Ceiling type names come from the ceiling constructions, de-duplicated.
-            opt2 = new SingleInputOption<string>
+            ceilingTypeOption = new SingleInputOption<string>
             {
                 InputType = InputType.WallThinckness,
                 Title = "Тип потолка",
@@ -77,7 +77,7 @@ namespace Lannevel.ViewModel
                 Items = cellingInfos.Select(x => x.Name).Distinct().Select(x => x.ToString()).ToList()
             };
             // Thickness and sheet-count options stay disabled until a ceiling type is chosen.
-            opt3 = new SingleInputOption<string>
+            isolationThicknessOption = new SingleInputOption<string>
             {
                 InputType = InputType.WallThinckness,
                 Title = "Толщина изоляции",
@@ -85,7 +85,7 @@ namespace Lannevel.ViewModel
                 IsEnabled = false,
                 Items = cellingInfos.Select(x => x.IsolationThickness).Distinct().Select(x => x.ToString()).ToList()
             };
-            opt4 = new SingleInputOption<string>
+            sheetsCountOption = new SingleInputOption<string>
             {
                 InputType = InputType.WallThinckness,
                 Title = "Количество листов",
@@ -95,9 +95,9 @@ namespace Lannevel.ViewModel
             };
             // Example: choosing "2" sets each slab's shown index to its NoiseIndex2. Any other
             // value resets the selection to "1".
-            opt4.SelectionChanged += (sender, args) =>
+            sheetsCountOption.SelectionChanged += (sender, args) =>
             {
-                switch (opt4.SelectedItem)
+                switch (sheetsCountOption.SelectedItem)
                 {
                     case "1":
                         floorInfos.ForEach(x => x.NoiseIndexView = x.NoiseIndex1);
@@ -107,19 +107,19 @@ namespace Lannevel.ViewModel
                         break;
                     default:
                         {
-                            opt4.SelectedItem = 1.ToString();
+                            sheetsCountOption.SelectedItem = 1.ToString();
                             break;
                         }
                 }
                 RaisePropertyChanged("InputOptions");
             };
-            opt3.SelectionChanged += (sender, args) =>
+            isolationThicknessOption.SelectionChanged += (sender, args) =>
             {
                 // An empty thickness is replaced by the first distinct thickness among the ceiling
                 // constructions.
-                if (opt3.SelectedItem == "")
+                if (isolationThicknessOption.SelectedItem == "")
                 {
-                    opt3.SelectedItem = cellingInfos.Select(x => x.IsolationThickness.ToString()).Distinct().First();
+                    isolationThicknessOption.SelectedItem = cellingInfos.Select(x => x.IsolationThickness.ToString()).Distinct().First();
                 }
 
                 RaisePropertyChanged("InputOptions");
@@ -127,37 +127,37 @@ namespace Lannevel.ViewModel
             // Clearing the ceiling type disables and empties the dependent options and restores
             // the base index; choosing one enables them with the first thickness, one sheet and
             // NoiseIndex1.
-            opt2.SelectionChanged += (sender, args) =>
+            ceilingTypeOption.SelectionChanged += (sender, args) =>
             {
-                if (opt2.SelectedItem == "")
+                if (ceilingTypeOption.SelectedItem == "")
                 {
-                    opt3.IsEnabled = false;
-                    opt3.SelectedItem = "";
-                    opt4.IsEnabled = false;
-                    opt4.SelectedItem = "";
+                    isolationThicknessOption.IsEnabled = false;
+                    isolationThicknessOption.SelectedItem = "";
+                    sheetsCountOption.IsEnabled = false;
+                    sheetsCountOption.SelectedItem = "";
                     floorInfos.ForEach(x => x.NoiseIndexView = x.NoiseIndex);
                 }
                 else
                 {
-                    opt3.IsEnabled = true;
-                    opt3.SelectedItem = cellingInfos.Select(x => x.IsolationThickness.ToString()).FirstOrDefault();
-                    opt4.IsEnabled = true;
-                    opt4.SelectedItem = 1.ToString();
+                    isolationThicknessOption.IsEnabled = true;
+                    isolationThicknessOption.SelectedItem = cellingInfos.Select(x => x.IsolationThickness.ToString()).FirstOrDefault();
+                    sheetsCountOption.IsEnabled = true;
+                    sheetsCountOption.SelectedItem = 1.ToString();
                     floorInfos.ForEach(x => x.NoiseIndexView = x.NoiseIndex1);
                 }
 
                 // For this one named ceiling type the sheet count stays locked at the value just
                 // set.
-                if (opt2.SelectedItem == "Подвесной потолок с применением крупноформатных звукопоглощающих плит КНАУФ-Акустика П127 ")
+                if (ceilingTypeOption.SelectedItem == "Подвесной потолок с применением крупноформатных звукопоглощающих плит КНАУФ-Акустика П127 ")
                 {
-                    opt4.IsEnabled = false;
+                    sheetsCountOption.IsEnabled = false;
                 }
                 RaisePropertyChanged("InputOptions");
             };
-            InputOptions.Add(opt1);
-            InputOptions.Add(opt2);
-            InputOptions.Add(opt3);
-            InputOptions.Add(opt4);
+            InputOptions.Add(baseOption);
+            InputOptions.Add(ceilingTypeOption);
+            InputOptions.Add(isolationThicknessOption);
+            InputOptions.Add(sheetsCountOption);
             // Registered after each option's own handler, so Filter sees the adjusted selections
             // when handlers run in subscription order.
             foreach (var vm in InputOptions.OfType<SingleInputOption<string>>())
@@ -194,7 +194,6 @@ namespace Lannevel.ViewModel
             var options = InputOptions.Where(x => x is SingleInputOption<string>).Cast<SingleInputOption<string>>().Where(x => x.Items.Count > 1).ToList();
             WallTypeInfos.Filter = null;
             var matType = options.FirstOrDefault(x => x.InputType == InputType.MaterialType);
-            var ws = options.FirstOrDefault(x => x.InputType == InputType.WallThinckness);
 
             // Selected slabs outside the chosen base are deselected, keeping the selection a
             // subset of what is shown; with no base chosen all are shown and all stay selected.
@@ -223,28 +222,28 @@ namespace Lannevel.ViewModel
                     try
                     {
                         // A slab type is made for each selected entry.
-                        var elDb = model.GetType<ElementType>(t, tempDoc);
-                        types.Add(elDb);
+                        var slabType = model.GetType<ElementType>(t, tempDoc);
+                        types.Add(slabType);
 
                         // The ceiling construction must match the chosen type name, thickness and
                         // sheet count as strings; without a match only the slab type is made.
-                        var wst = cellingInfos.FirstOrDefault(x => x.Name == opt2.SelectedItem
-                                                                    && x.IsolationThickness.ToString() == opt3.SelectedItem
-                                                                    && x.SheetsCount.ToString() == opt4.SelectedItem);
-                        if (wst != null)
+                        var cellingInfo = cellingInfos.FirstOrDefault(x => x.Name == ceilingTypeOption.SelectedItem
+                                                                            && x.IsolationThickness.ToString() == isolationThicknessOption.SelectedItem
+                                                                            && x.SheetsCount.ToString() == sheetsCountOption.SelectedItem);
+                        if (cellingInfo != null)
                         {
-                            var wsType = model.GetType<CeilingType>(wst, tempDoc);
+                            var ceilingType = model.GetType<CeilingType>(cellingInfo, tempDoc);
                             // Example: slab type "ADSK_Перекрытие_Плита_200" gives the ceiling
                             // type name its own name followed by "_200".
-                            wsType.Name = wsType.Name + "_" + elDb.Name.Replace("ADSK_Перекрытие_Плита_", string.Empty);
-                            var par = wsType.LookupParameter("Индекс изоляции воздушного шума");
+                            ceilingType.Name = ceilingType.Name + "_" + slabType.Name.Replace("ADSK_Перекрытие_Плита_", string.Empty);
+                            var par = ceilingType.LookupParameter("Индекс изоляции воздушного шума");
                             // The parameter is set only if the type has it; the shown index is
                             // cast to int.
                             par?.Set((int)t.NoiseIndexView);
-                            types.Add(wsType);
-                            result.AppendLine(wsType.Name);
+                            types.Add(ceilingType);
+                            result.AppendLine(ceilingType.Name);
                         }
-                        result.AppendLine(elDb.Name);
+                        result.AppendLine(slabType.Name);
                     }
                     catch (Exception e)
                     {

@@ -17,11 +17,11 @@ namespace Lannevel.ViewModel
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is DraftingViewInfo draftingVm && targetType == typeof(System.Windows.Media.ImageSource))
+            if (value is DraftingViewInfo draftingViewInfo && targetType == typeof(System.Windows.Media.ImageSource))
             {
                 // Dots become dashes before matching, e.g. FullName A.1 looks for a file starting
                 // with A-1, which A-12.png also satisfies; the first file enumerated wins.
-                var imageName = draftingVm.FullName.Replace(".", "-");
+                var imageName = draftingViewInfo.FullName.Replace(".", "-");
                 var path = Path.Combine(
                     Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
                     "res", "images");

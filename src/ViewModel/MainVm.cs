@@ -30,10 +30,10 @@ namespace Lannevel.ViewModel
 
             // This single instance is shared by all the child view models.
             var ctx = new MyDbContext();
-            var melkovStenn = new LightWallsVm(model, myEvent, copyEvent, ctx, app, doc);
+            var lightWallsVm = new LightWallsVm(model, myEvent, copyEvent, ctx, app, doc);
             var wallsVm = new WallsVm(model, myEvent, copyEvent, ctx);
             this.CellingVm = new CellingVm(model, myEvent, copyEvent, ctx);
-            CombinedWallsVm = new CombinedWallsVm(melkovStenn, wallsVm, this.model, this.copyEvent, ctx);
+            CombinedWallsVm = new CombinedWallsVm(lightWallsVm, wallsVm, this.model, this.copyEvent, ctx);
         }
 
         public CombinedWallsVm CombinedWallsVm { get; set; }
