@@ -18,14 +18,12 @@ namespace Lannevel.Model
 
         public static double ToM(this double val)
         {
-            var mm = UnitUtils.ConvertFromInternalUnits(val, DisplayUnitType.DUT_METERS);
-            return mm;
+            return UnitUtils.ConvertFromInternalUnits(val, DisplayUnitType.DUT_METERS);
         }
 
         public static double ToInternal(this double val)
         {
-            var mm = UnitUtils.ConvertToInternalUnits(val, DisplayUnitType.DUT_MILLIMETERS);
-            return mm;
+            return UnitUtils.ConvertToInternalUnits(val, DisplayUnitType.DUT_MILLIMETERS);
         }
 
         public static double ToInternal(this double val, DisplayUnitType unitType)
