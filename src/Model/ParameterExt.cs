@@ -12,23 +12,23 @@ namespace Lannevel.Model
     {
         public static string GetValue(this Parameter p)
         {
-            var sVaule = string.Empty;
+            var sValue = string.Empty;
             switch (p.StorageType)
             {
                 case StorageType.Integer:
-                    sVaule = p.AsInteger().ToString();
+                    sValue = p.AsInteger().ToString();
                     break;
                 case StorageType.Double:
-                    sVaule = p.AsDouble().ToString();
+                    sValue = p.AsDouble().ToString();
                     break;
                 case StorageType.String:
-                    sVaule = p.AsString() ?? string.Empty;
+                    sValue = p.AsString() ?? string.Empty;
                     break;
                 default:
                     break;
             }
 
-            return sVaule;
+            return sValue;
         }
     }
 }

@@ -92,10 +92,10 @@ namespace Lannevel.Model
         }
 
         /// <summary>
-        ///     Promt placing element symbol
+        ///     Prompt placing element symbol
         /// </summary>
         /// <param name="type"></param>
-        public void Promt(ElementType type)
+        public void Prompt(ElementType type)
         {
             // Revit only queues this request, and placement starts after the current command or
             // external event returns, so code after this call runs before the user places

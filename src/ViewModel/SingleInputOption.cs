@@ -1,7 +1,7 @@
 /*
  * A single-choice filter option bound to a combo box. Setting SelectedItem raises SelectionChanged
  * and a property-changed notification. ClearSelectCmd reports the old value through
- * SelectioCleared, empties the combo box and resets the selection to default(T). For string,
+ * SelectionCleared, empties the combo box and resets the selection to default(T). For string,
  * default(T) is null, which the filters treat the same as an empty string.
  */
 using MicroMvvm;
@@ -45,7 +45,7 @@ namespace Lannevel.ViewModel
 
         public event System.EventHandler SelectionChanged;
         public RelayCommand<ComboBox> ClearSelectCmd { get; }
-        public event System.EventHandler<T> SelectioCleared;
+        public event System.EventHandler<T> SelectionCleared;
 
         /// <summary>
         /// SelectedIndex -1 clears the control's own selection. The SelectedItem setter raises
@@ -53,7 +53,7 @@ namespace Lannevel.ViewModel
         /// </summary>
         private void ClearSelect(ComboBox comboBox)
         {
-            OnSelectioCleared(SelectedItem);
+            OnSelectionCleared(SelectedItem);
             comboBox.SelectedIndex = -1;
             SelectedItem = default(T);
             OnSelectionChanged();
@@ -64,9 +64,9 @@ namespace Lannevel.ViewModel
             SelectionChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
-        protected virtual void OnSelectioCleared(T arg)
+        protected virtual void OnSelectionCleared(T arg)
         {
-            SelectioCleared?.Invoke(this, arg);
+            SelectionCleared?.Invoke(this, arg);
         }
     }
 }

@@ -107,7 +107,7 @@ namespace Lannevel.ViewModel
                 tempDoc.Close(false);
                 if (selectedTypes.Count == 1 && types.Count == 1)
                 {
-                    model.Promt(types[0]);
+                    model.Prompt(types[0]);
                 }
                 else
                 {
